@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public class MainMenuControl : MonoBehaviour
 {
@@ -11,11 +12,12 @@ public class MainMenuControl : MonoBehaviour
         if (Input.GetKeyDown(startGameKey))
         {
             Debug.Log("WELCOME");
+            LaunchGame();
         }
     }
 
     private void LaunchGame()
     {
-        
+        SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
     }
 }

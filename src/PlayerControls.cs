@@ -119,7 +119,7 @@ public class PlayerControls : MonoBehaviour
             oldIElement = null;
         }
 
-        if(currentObjectInspected != null)
+        if(isInspecting)
         {
             currentObjectInspected.ToggleInspect(inspectionZoomPoint);
         }

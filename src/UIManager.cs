@@ -99,6 +99,12 @@ public class UIManager : MonoBehaviour
     {
         HideCrossHair();
         questionUI.SetActive(true);
+        for (int i = 0; i < jokerNumber; i++)
+        {
+            GameObject jokerButton = Instantiate(jokerUIPrefab, answersAndJoker.transform);
+            jokerButton.GetComponent<Button>().onClick.AddListener(UseJoker);
+            jokerButtons.Add(jokerButton);
+        }
     }
 
     public void HideQuestionUI()
