@@ -215,11 +215,6 @@ namespace UnityEngine
             get { return this; }
         }
 
-        public bool activeSelf
-        {
-            get { return active; }
-        }
-
         public bool activeInHierarchy
         {
             get { return inScene && active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
@@ -484,11 +479,6 @@ namespace UnityEngine
             float distance = (target - current).magnitude;
             return distance <= maxDistanceDelta ? target : current + (target - current) * (maxDistanceDelta / distance);
         }
-
-        public override string ToString()
-        {
-            return $"({x:0.##}, {y:0.##}, {z:0.##})";
-        }
     }
 
     public struct Quaternion
@@ -694,7 +684,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Return,
         E,
         Mouse0
