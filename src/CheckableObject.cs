@@ -16,12 +16,12 @@ public class CheckableObject : ScriptableObject
     public TextAsset csvFile;
 
     /// <summary>
-    /// Appends one entry per newline-separated line and never clears the list first, so running it
-    /// twice adds every line twice.
+    /// Appends one entry per non-empty line, LF or CRLF ended, and never clears the list first, so
+    /// running it twice adds every line twice.
     /// </summary>
     public void ImportCSV() {
         if (csvFile != null) {
-            var strings = csvFile.text.Split('\n');
+            var strings = csvFile.text.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
             Debug.Log("g");
             foreach (string item in strings) {
                 listOfPossibilities.Add(item);

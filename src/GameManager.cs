@@ -79,8 +79,8 @@ public class GameManager : MonoBehaviour
     void Start()
     {
         associatePlayerControls = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerControls>();
-        // Each pass either places one object or drops one spawn point, so the loop ends only once
-        // every spawnable object has been placed.
+        // Each pass either places or drops one object, or drops one spawn point, so the loop ends
+        // once every spawnable object has been placed or dropped.
         while (spawnableObjects.Count > 0)
         {
             SendObjectToSpawn();
@@ -148,6 +148,13 @@ public class GameManager : MonoBehaviour
             // The object's SpawnZone value picks the room entry in spawnSpots.
             int spawnSel = Random.Range(0, spawnSpots[(int)spawnableObjects[objectSel].objectSpawnZone].spawnPoints.Count);
 
+            // An object whose room has no spawn point left is dropped.
+            if (spawnSpots[(int)spawnableObjects[objectSel].objectSpawnZone].spawnPoints.Count == 0)
+            {
+                spawnableObjects.RemoveAt(objectSel);
+                return;
+            }
+
             ExaminableObject dataBase = spawnSpots[(int)spawnableObjects[objectSel].objectSpawnZone].spawnPoints[spawnSel].GetComponent<ExaminableObject>();
             
             dataBase.RegisterAnObject(spawnableObjects[objectSel]);
@@ -162,9 +169,13 @@ public class GameManager : MonoBehaviour
         //Don't spawn
         else if (proc < 5)
         {
-            // Only the first three spawnSpots entries can lose a point here.
+            // Only the first three spawnSpots entries can lose a point here, and an empty one loses
+            // none.
             int objectSel = Random.Range(0, 3);
-            spawnSpots[objectSel].spawnPoints.RemoveAt(Random.Range(0, spawnSpots[objectSel].spawnPoints.Count));
+            if (spawnSpots[objectSel].spawnPoints.Count > 0)
+            {
+                spawnSpots[objectSel].spawnPoints.RemoveAt(Random.Range(0, spawnSpots[objectSel].spawnPoints.Count));
+            }
         }
     }
 

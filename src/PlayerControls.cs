@@ -78,6 +78,12 @@ public class PlayerControls : MonoBehaviour
                     }
                 }
             }
+            // Aiming at nothing in reach clears the outline too.
+            else if (oldIElement != null)
+            {
+                oldIElement.SetNonInteractable();
+                oldIElement = null;
+            }
         }
         else if (isInspecting)
         {

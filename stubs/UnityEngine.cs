@@ -662,6 +662,11 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random();
 
+        public static void InitState(int seed)
+        {
+            generator = new System.Random(seed);
+        }
+
         // The max is excluded; min comes back when max is not above it.
         public static int Range(int min, int max)
         {

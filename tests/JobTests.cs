@@ -212,10 +212,13 @@ public class JobTests : GameTest
         item.csvFile = new TextAsset("red\nblue");
         item.ImportCSV();
         Assert.Equal(new[] { "old", "red", "blue" }, item.listOfPossibilities);
+        item.csvFile = new TextAsset("green\r\nwhite\r\n");
+        item.ImportCSV();
+        Assert.Equal(new[] { "old", "red", "blue", "green", "white" }, item.listOfPossibilities);
 
         item.csvFile = null;
         item.ImportCSV();
         Assert.Contains("NO CSV TO IMPORT", Heard);
-        Assert.Equal(3, item.listOfPossibilities.Count);
+        Assert.Equal(5, item.listOfPossibilities.Count);
     }
 }

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityStandardAssets.Characters.FirstPerson;
 using Xunit;
 
@@ -8,6 +11,29 @@ using Xunit;
 /// </summary>
 public class RuleTests : GameTest
 {
+    [Fact]
+    public void GameStartDropsAnObjectWhoseRoomHasNoPointLeft()
+    {
+        // The table, under the furniture and the fridge hold no points; seed 14 first draws a
+        // discard among them, then the Mug must go on the table.
+        Program.Boot(0);
+        System.Action buildGame = Engine.scenes[1];
+        Engine.scenes[1] = () =>
+        {
+            buildGame();
+            GameManager manager = Program.Shown<GameManager>("GameManager");
+            List<GameManager.SpawnPoints> rooms = (List<GameManager.SpawnPoints>)typeof(GameManager).GetField("spawnSpots", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+            rooms.GetRange(0, 3).ForEach(room => room.spawnPoints.Clear());
+            Random.InitState(14);
+        };
+        SceneManager.LoadScene(1);
+        Run("wait 0.1");
+        Assert.Null(Program.Shown<InspectableObject>("Mug"));
+        Assert.NotNull(Program.Shown<InspectableObject>("Milk"));
+        WaitForPhaseTwo();
+        Assert.NotNull(Program.Shown<TextMeshProUGUI>("Question"));
+    }
+
     [Fact]
     public void SkippingAReplyBringsTheNextQuestionOnce()
     {
